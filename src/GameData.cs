@@ -36,7 +36,7 @@ public class GameData : MonoBehaviour {
             if(AppEventHandler.IsPlayerGameCenterAuthenticated())
             {
                 #if UNITY_ANDROID
-                SA_Singleton<GooglePlayManager>.instance.SubmitScoreById("LEADERBOARD_ID_PLACEHOLDER", LoadHighScore());
+                SA_Singleton<GooglePlayManager>.instance.SubmitScoreById(AppEventHandler.LeaderboardId, LoadHighScore());
                 #endif
             }
         }

@@ -41,9 +41,6 @@ public class DailyReward : MonoBehaviour {
 	}
 
 	public void GiveReward () {
-		if (rewards.Length == 0) {
-			return;
-		}
 		// Past the last reward, the last one again.
 		int n = Mathf.Min(GetNumReward(), rewards.Length - 1);
 		GameData.SaveCoin(GameData.LoadCoin() + rewards[n].amount);

@@ -10,106 +10,69 @@ public static class HeyzapAds {
 	}
 
 	internal static void ResetScene () {
-		HZInterstitialAd.ads.Reset();
-		HZVideoAd.ads.Reset();
-		HZIncentivizedAd.ads.Reset();
+		HZInterstitialAd.Reset();
+		HZVideoAd.Reset();
+		HZIncentivizedAd.Reset();
 	}
 }
 
 // One kind of ad: its display listener and the tags fetched and not yet shown.
-internal class HZAdKind {
-	private readonly string kind;
-	private readonly HashSet<string> fetched = new HashSet<string>();
-	internal Action<string, string> listener;
+public class HZAd<T> {
+	private static readonly HashSet<string> fetched = new HashSet<string>();
+	private static Action<string, string> listener;
 
-	internal HZAdKind (string kind) {
-		this.kind = kind;
+	public static void setDisplayListener (Action<string, string> displayListener) {
+		listener = displayListener;
 	}
 
-	internal void Fetch (string tag) {
+	public static void fetch (string tag) {
 		fetched.Add(tag);
 	}
 
-	internal bool IsAvailable (string tag) {
+	protected static bool IsFetched (string tag) {
 		return fetched.Contains(tag);
 	}
 
 	// The ad is seen at once: "show", (rewarded only) "incentivized_result_complete", then "hide".
-	internal void Show (string tag, bool rewarded) {
+	public static void show (string tag) {
 		fetched.Remove(tag);
-		Console.WriteLine("ad shown: " + kind + " " + tag);
+		// HZVideoAd: "video".
+		string kind = typeof(T).Name;
+		Console.WriteLine("ad shown: " + kind.Substring(2, kind.Length - 4).ToLower() + " " + tag);
 		Report("show", tag);
-		if (rewarded) {
+		if (typeof(T) == typeof(HZIncentivizedAd)) {
 			Report("incentivized_result_complete", tag);
 		}
 		Report("hide", tag);
 	}
 
-	internal void Report (string state, string tag) {
+	protected static void Report (string state, string tag) {
 		if (listener != null) {
 			listener(state, tag);
 		}
 	}
 
-	internal void Reset () {
+	internal static void Reset () {
 		fetched.Clear();
 		listener = null;
 	}
 }
 
-public static class HZInterstitialAd {
-	internal static readonly HZAdKind ads = new HZAdKind("interstitial");
+public class HZInterstitialAd : HZAd<HZInterstitialAd> {}
 
-	public static void setDisplayListener (Action<string, string> listener) {
-		ads.listener = listener;
-	}
+public class HZVideoAd : HZAd<HZVideoAd> {}
 
-	public static void fetch (string tag) {
-		ads.Fetch(tag);
-	}
-
-	public static void show (string tag) {
-		ads.Show(tag, false);
-	}
-}
-
-public static class HZVideoAd {
-	internal static readonly HZAdKind ads = new HZAdKind("video");
-
-	public static void setDisplayListener (Action<string, string> listener) {
-		ads.listener = listener;
-	}
-
-	public static void fetch (string tag) {
-		ads.Fetch(tag);
-	}
-
-	public static void show (string tag) {
-		ads.Show(tag, false);
-	}
-}
-
-public static class HZIncentivizedAd {
-	internal static readonly HZAdKind ads = new HZAdKind("incentivized");
-
-	public static void setDisplayListener (Action<string, string> listener) {
-		ads.listener = listener;
-	}
-
-	public static void fetch (string tag) {
-		ads.Fetch(tag);
-	}
-
+public class HZIncentivizedAd : HZAd<HZIncentivizedAd> {
 	public static bool isAvailable (string tag) {
-		return ads.IsAvailable(tag);
+		return IsFetched(tag);
 	}
 
 	// Only a fetched ad is shown; otherwise the listener hears "failed".
-	public static void show (string tag) {
-		if (!ads.IsAvailable(tag)) {
-			ads.Report("failed", tag);
+	public static new void show (string tag) {
+		if (!IsFetched(tag)) {
+			Report("failed", tag);
 			return;
 		}
-		ads.Show(tag, true);
+		HZAd<HZIncentivizedAd>.show(tag);
 	}
 }

@@ -262,3 +262,8 @@ namespace UnityEngine {
 		}
 	}
 }
+
+// Unity's UI module: the game names the namespace but uses none of it.
+namespace UnityEngine.UI {
+	internal static class Module {}
+}

@@ -94,6 +94,18 @@ public class MenuTests {
 	}
 
 	[Fact]
+	public void WithAStoreThatAnswersPaidTheOfferedPackIsBoughtAndItsCoinsAdded () {
+		using (Player player = OnMenu(true, "i\tCoin\t50")) {
+			AndroidInAppPurchaseManager.instance.AnswerPaidForTests(true);
+			player.Do("swipe right", "wait 1");
+			Assert.Contains("dialog: Not enough coins | You need 450 more coins. Buy a pack of 1000 coins for", player.Do("tap MMBuyCar"));
+			player.Do("answer yes");
+			Assert.Equal("1050", player.Label("totalCoins[0]"));
+			Assert.Equal("500", player.Label("carPrice"));
+		}
+	}
+
+	[Fact]
 	public void UpgradesPayTheirPriceMoveTheBarAndTheLastLevelDisablesTheButton () {
 		using (Player player = OnMenu(false, "i\tCoin\t1100", "i\tBill\t10", "i\tMagnet_0\t4", "i\tMultScore_0\t3")) {
 			player.Do("tap MMNext", "tap MMUpgradeNitro");

@@ -256,10 +256,11 @@ public class RunTests {
 	}
 
 	[Fact]
-	public void OnAndroidAnInterstitialFollowsEverySecondRace () {
+	public void OnAndroidANewHighScoreGoesToTheLeaderboardAndAnInterstitialFollowsEverySecondRace () {
 		using (Player p = new Player(true, Saved())) {
 			Play(p);
 			Assert.True(p.WaitFor(() => p.Shows("panelScore"), 20));
+			Assert.Contains("score submitted: " + AppEventHandler.LeaderboardId + " ", p.Printed);
 			Assert.DoesNotContain("score-menu", p.Do("wait 2"));
 			p.Do("tap GPNext");
 			Play(p);

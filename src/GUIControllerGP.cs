@@ -552,6 +552,7 @@ public class GUIControllerGP : MonoBehaviour {
 
 	#region shop methods
 	public void SetCarTitle(string title) {
+		titleIni.text = title;
 	}
 
 	public void SetNitroCost(int amount, bool isCoinPrice, bool isBillPrice) {

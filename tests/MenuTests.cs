@@ -31,7 +31,9 @@ public class MenuTests {
 	public void SwipesMoveTheSelectionAndTheCameraAndShowALockedCarsPrice () {
 		using (Player player = OnMenu(false)) {
 			float z = CameraZ();
+			Assert.Equal("Compact", player.Label("titleIni"));
 			Assert.Contains("sound: Swap", player.Do("swipe right", "wait 1"));
+			Assert.Equal("Coupe", player.Label("titleIni"));
 			Assert.Equal("500", player.Label("carPrice"));
 			Assert.True(z - CameraZ() > 5);
 			Assert.Contains("sound: Swap", player.Do("swipe left", "wait 1"));
@@ -300,6 +302,7 @@ public class MenuTests {
 			player.Do("wait 2");
 			Assert.Equal("0", player.Label("totalCoins[0]"));
 			Assert.Equal("5", player.Label("totalBills[0]"));
+			Assert.Equal("Coupe", player.Label("titleIni"));
 			Assert.Contains("1: nitro level 1/5", player.Screen);
 			Assert.Null(player.Label("carPrice"));
 			player.Do("swipe right", "wait 1");

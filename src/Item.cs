@@ -60,7 +60,9 @@ public class Item : MonoBehaviour {
 			return;
 		}
 
-		if (IsObstacle()) {
+		// A police car from behind meets an obstacle's back: only one the player's back has not passed
+		// stops it, ahead of or beside the player.
+		if (IsObstacle() && GetBoxMin().z > player.GetBoxMin().z) {
 			StopPoliceCars();
 		}
 		if (hit) {

@@ -51,7 +51,7 @@ public class RunTests {
 				Func<int, float, bool> bill = (l, d) => PatternSystem.instance.GetActiveItems().Any(i => i.type == Item.ItemType.Bill
 					&& Lane(i.transform.position.x) == l && i.GetBoxMin().z > car.GetBoxMax().z + 2 && i.GetBoxMin().z < car.GetBoxMax().z + d);
 				Item.ItemType type, other;
-				float gap = Clear(lane, car, 10, out type);
+				float gap = Clear(lane, car, 5, out type);
 				// With the road clear for now (or a bill before the obstacle), move only toward a bill; else into a
 				// lane clear further on, unless it is too late to change lanes.
 				bool far = gap >= 25 || gap >= 14 && bill(lane, gap);
@@ -206,14 +206,14 @@ public class RunTests {
 			p.Do("tap MMPlay");
 			Assert.True(p.WaitFor(() => p.Shows("panelScore"), 30));
 			p.Do("wait 4");
-			string coins = p.Label("totalCoins[3]"), bills = p.Label("totalBills[3]");
+			string coins = p.Label("totalCoins[3]"), bills = p.Label("totalBills[3]"), high = p.Label("highScore");
 			p.Do("tap GPHome");
 			Assert.True(p.Shows("panelInicio"));
 			Assert.Equal(coins, p.Label("totalCoins[0]"));
 
 			p.Restart();
 			p.Do("wait 2");
-			Assert.Equal(score, p.Label("highScoreIni"));
+			Assert.Equal(high, p.Label("highScoreIni"));
 			Assert.Equal(coins, p.Label("totalCoins[0]"));
 			Assert.Equal(bills, p.Label("totalBills[0]"));
 		}
@@ -266,6 +266,33 @@ public class RunTests {
 			Play(p);
 			Assert.True(p.WaitFor(() => p.Shows("panelScore"), 20));
 			Assert.Contains("ad shown: interstitial score-menu", p.Do("wait 2"));
+		}
+	}
+
+	[Fact]
+	public void OnlyAnObstacleThePlayerHasNotPassedStopsAPoliceCar () {
+		using (Player p = new Player(false, Saved())) {
+			Play(p);
+			Controller car = GameController.instace.GetPlayerController();
+			Assert.True(p.WaitFor(PoliceRunning, 10));
+			ControllerEnemyRandom police = GameController.instace.GetEnemyRandomController().First(e => !e.isAvailable());
+			Item[] lows = PatternSystem.instance.items.Select(o => o.GetComponent<Item>()).Where(i => i.type == Item.ItemType.Low && !i.itemActive).ToArray();
+			Func<Item, float, float> place = (obstacle, z) => {
+				police.transform.position = new Vector3(police.transform.position.x, 1.1f, z - 5);
+				obstacle.transform.position = new Vector3(police.transform.position.x, 0, z);
+				obstacle.Enable();
+				return GameAttribute.gameAttribute.distance;
+			};
+			int hits = Missions.instance.totalPoliceHits;
+			place(lows[0], car.transform.position.z - 7);
+			p.Do("wait 0.5");
+			Assert.False(police.isAvailable());
+			Assert.Equal(hits, Missions.instance.totalPoliceHits);
+
+			float score = place(lows[1], car.transform.position.z + 3);
+			p.Do("wait 1");
+			Assert.Equal(hits + 1, Missions.instance.totalPoliceHits);
+			Assert.True(GameAttribute.gameAttribute.distance - score >= 500);
 		}
 	}
 

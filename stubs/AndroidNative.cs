@@ -19,13 +19,11 @@ public abstract class SA_Singleton<T> : EventDispatcher where T : SA_Singleton<T
 // Per-scene state of the plug-in stand-ins; EngineLoop.Reset calls ResetScene, EngineLoop.Frame calls Frame.
 public static class PluginState {
 
-	// A new start of the app: no popups, ads, notifications, analytics, sign-in or listeners of the old scene;
+	// A new start of the app: no popups, ads, notifications, sign-in or listeners of the old scene;
 	// billing unpaid again. Google Play scores and achievements stay (they live on the server).
 	public static void ResetScene () {
 		AndroidPopup.ResetScene();
 		AndroidNotificationManager.scheduled.Clear();
-		AndroidGoogleAnalytics.sent.Clear();
-		ImmersiveMode.instance.isEnabled = false;
 		GooglePlayConnection.state = GPConnectionState.STATE_DISCONNECTED;
 		GooglePlayConnection.instance.ClearListeners();
 		GooglePlayManager.instance.ClearListeners();
@@ -137,36 +135,27 @@ public class GooglePlayManager : SA_Singleton<GooglePlayManager> {
 	}
 }
 
+// Nothing to hide: there is no system bar here.
 public class ImmersiveMode : SA_Singleton<ImmersiveMode> {
-	public bool isEnabled;
-
 	public void EnableImmersiveMode () {
-		isEnabled = true;
 	}
 }
 
-// Analytics: each call is recorded in sent.
+// Analytics: no network, so nothing is sent.
 public class AndroidGoogleAnalytics : SA_Singleton<AndroidGoogleAnalytics> {
-	public static readonly List<string> sent = new List<string>();
-
 	public void StartTracking () {
-		sent.Add("start tracking");
 	}
 
 	public void EnableAdvertisingIdCollection (bool mode) {
-		sent.Add("advertising id collection: " + (mode ? "on" : "off"));
 	}
 
 	public void SendView (string appScreen) {
-		sent.Add("view: " + appScreen);
 	}
 
 	public void SendEvent (string category, string action, string label) {
-		sent.Add("event: " + category + " | " + action + " | " + label);
 	}
 
 	public void SendEvent (string category, string action, string label, long value) {
-		sent.Add("event: " + category + " | " + action + " | " + label + " | " + value);
 	}
 }
 
@@ -337,13 +326,10 @@ public abstract class AndroidPopup {
 }
 
 public class AndroidDialog : AndroidPopup {
-	public string yes;
-	public string no;
-
 	public event Action<AndroidDialogResult> OnComplete;
 
 	public static AndroidDialog Create (string title, string message, string yes, string no) {
-		AndroidDialog dialog = new AndroidDialog { title = title, message = message, yes = yes, no = no };
+		AndroidDialog dialog = new AndroidDialog { title = title, message = message };
 		Console.WriteLine("dialog: " + title + " | " + message + " [" + yes + "/" + no + "]");
 		dialog.Open();
 		return dialog;

@@ -85,10 +85,6 @@ namespace UnityEngine {
 		public void Invoke (string methodName, float time) {
 			EngineLoop.invokes.Add((this, methodName, Time.time + time));
 		}
-
-		public void CancelInvoke () {
-			EngineLoop.invokes.RemoveAll(i => i.owner == this);
-		}
 	}
 
 	public static class Time {
@@ -104,7 +100,7 @@ namespace UnityEngine {
 	public enum KeyCode { None, Escape }
 
 	public static class Input {
-		private static bool mouseDown, mouseUp, mouseHeld;
+		private static bool mouseDown, mouseUp;
 		private static Vector3 mouse;
 		private static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
 
@@ -120,10 +116,6 @@ namespace UnityEngine {
 			return button == 0 && mouseUp;
 		}
 
-		public static bool GetMouseButton (int button) {
-			return button == 0 && mouseHeld;
-		}
-
 		public static bool GetKeyUp (KeyCode key) {
 			return keysUp.Contains(key);
 		}
@@ -131,7 +123,7 @@ namespace UnityEngine {
 		// Set by the start for the frame that follows.
 		public static void Press (Vector3 position) {
 			mouse = position;
-			mouseDown = mouseHeld = true;
+			mouseDown = true;
 		}
 
 		public static void Drag (Vector3 position) {
@@ -140,7 +132,6 @@ namespace UnityEngine {
 
 		public static void Release () {
 			mouseUp = true;
-			mouseHeld = false;
 		}
 
 		public static void PressKeyUp (KeyCode key) {
@@ -154,7 +145,6 @@ namespace UnityEngine {
 
 		internal static void Clear () {
 			EndFrame();
-			mouseHeld = false;
 			mouse = Vector3.zero;
 		}
 	}
@@ -189,8 +179,6 @@ namespace UnityEngine {
 				}
 				if (parts[0] == "i") {
 					values[parts[1]] = int.Parse(parts[2]);
-				} else if (parts[0] == "f") {
-					values[parts[1]] = float.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture);
 				} else {
 					values[parts[1]] = parts[2];
 				}
@@ -201,18 +189,13 @@ namespace UnityEngine {
 			if (path == null) {
 				return;
 			}
-			File.WriteAllLines(path, values.Select(v => (v.Value is int ? "i" : v.Value is float ? "f" : "s") + "\t" + v.Key + "\t"
+			File.WriteAllLines(path, values.Select(v => (v.Value is int ? "i" : "s") + "\t" + v.Key + "\t"
 				+ Convert.ToString(v.Value, System.Globalization.CultureInfo.InvariantCulture)));
 		}
 
 		public static int GetInt (string key, int defaultValue = 0) {
 			object v;
 			return values.TryGetValue(key, out v) && v is int i ? i : defaultValue;
-		}
-
-		public static float GetFloat (string key, float defaultValue = 0f) {
-			object v;
-			return values.TryGetValue(key, out v) && v is float f ? f : defaultValue;
 		}
 
 		public static string GetString (string key, string defaultValue = "") {
@@ -224,20 +207,8 @@ namespace UnityEngine {
 			values[key] = value;
 		}
 
-		public static void SetFloat (string key, float value) {
-			values[key] = value;
-		}
-
 		public static void SetString (string key, string value) {
 			values[key] = value;
-		}
-
-		public static bool HasKey (string key) {
-			return values.ContainsKey(key);
-		}
-
-		public static void DeleteKey (string key) {
-			values.Remove(key);
 		}
 	}
 
@@ -266,7 +237,6 @@ namespace UnityEngine {
 			Application.platform = platform;
 			Application.isPlaying = true;
 			Random.InitState(seed);
-			Shader.Clear();
 			AudioListener.volume = 1f;
 			AudioListener.pause = false;
 			PluginState.ResetScene();
@@ -393,9 +363,6 @@ namespace UnityEngine {
 		private static bool Ready (Coroutine c) {
 			if (c.wait is WaitForSeconds) {
 				return Time.time >= c.resumeTime;
-			}
-			if (c.wait is Coroutine) {
-				return ((Coroutine)c.wait).done;
 			}
 			return frame >= c.resumeFrame;
 		}

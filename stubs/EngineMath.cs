@@ -23,16 +23,10 @@ namespace UnityEngine {
 
 		public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
 		public static Vector3 one { get { return new Vector3(1, 1, 1); } }
-		public static Vector3 up { get { return new Vector3(0, 1, 0); } }
 		public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
-		public static Vector3 right { get { return new Vector3(1, 0, 0); } }
 
 		public float magnitude {
 			get { return (float)Math.Sqrt(x * x + y * y + z * z); }
-		}
-
-		public Vector3 normalized {
-			get { float m = magnitude; return m > 1e-5f ? this / m : zero; }
 		}
 
 		public static float Distance (Vector3 a, Vector3 b) {
@@ -165,13 +159,8 @@ namespace UnityEngine {
 		}
 
 		public static Color white { get { return new Color(1, 1, 1); } }
-		public static Color black { get { return new Color(0, 0, 0); } }
 		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f); } }
-		public static Color grey { get { return gray; } }
 		public static Color yellow { get { return new Color(1f, 0.92156863f, 0.015686275f); } }
-		public static Color red { get { return new Color(1, 0, 0); } }
-		public static Color green { get { return new Color(0, 1, 0); } }
-		public static Color clear { get { return new Color(0, 0, 0, 0); } }
 
 		public static bool operator == (Color c, Color o) {
 			return Mathf.Abs(c.r - o.r) < 1e-4f && Mathf.Abs(c.g - o.g) < 1e-4f && Mathf.Abs(c.b - o.b) < 1e-4f && Mathf.Abs(c.a - o.a) < 1e-4f;
@@ -221,15 +210,12 @@ namespace UnityEngine {
 			return Abs(target - current) <= maxDelta ? target : current + Math.Sign(target - current) * maxDelta;
 		}
 		public static float Ceil (float f) { return (float)Math.Ceiling(f); }
-		public static float Floor (float f) { return (float)Math.Floor(f); }
 		public static float Round (float f) { return (float)Math.Round(f); }
 		public static int RoundToInt (float f) { return (int)Math.Round(f); }
-		public static int FloorToInt (float f) { return (int)Math.Floor(f); }
 		public static float Sin (float f) { return (float)Math.Sin(f); }
 		public static float Cos (float f) { return (float)Math.Cos(f); }
 		public static float Atan (float f) { return (float)Math.Atan(f); }
 		public static float Sqrt (float f) { return (float)Math.Sqrt(f); }
-		public static float Sign (float f) { return f >= 0f ? 1f : -1f; }
 	}
 
 	// Seeded by the start, so runs are repeatable.
@@ -238,10 +224,6 @@ namespace UnityEngine {
 
 		public static void InitState (int seed) {
 			random = new System.Random(seed);
-		}
-
-		public static float value {
-			get { return (float)random.NextDouble(); }
 		}
 
 		public static float Range (float min, float max) {

@@ -1,7 +1,6 @@
-// Stand-in for Unity's engine (UnityEngine): sound, lens flares, shader globals, animators, cameras and the log.
+// Stand-in for Unity's engine (UnityEngine): sound, lens flares, shader globals, animators and cameras.
 // Nothing is drawn; what a person would hear prints one line.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine {
@@ -37,19 +36,10 @@ namespace UnityEngine {
 		public float brightness;
 	}
 
+	// Nothing is drawn, so the globals go nowhere.
 	public static class Shader {
-		private static readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-		private static readonly Dictionary<string, Vector4> vectors = new Dictionary<string, Vector4>();
-
-		public static void SetGlobalFloat (string name, float value) { floats[name] = value; }
-		public static void SetGlobalVector (string name, Vector4 value) { vectors[name] = value; }
-		public static float GetGlobalFloat (string name) { float v; return floats.TryGetValue(name, out v) ? v : 0f; }
-		public static Vector4 GetGlobalVector (string name) { Vector4 v; return vectors.TryGetValue(name, out v) ? v : Vector4.zero; }
-
-		internal static void Clear () {
-			floats.Clear();
-			vectors.Clear();
-		}
+		public static void SetGlobalFloat (string name, float value) {}
+		public static void SetGlobalVector (string name, Vector4 value) {}
 	}
 
 	public class RuntimeAnimatorController : Object {}
@@ -57,25 +47,14 @@ namespace UnityEngine {
 	public class Animator : Behaviour {
 		public float speed = 1f;
 		public RuntimeAnimatorController runtimeAnimatorController;
-		public string state;
-		private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
 
-		public void Play (string stateName) { state = stateName; }
-		public void SetTrigger (string trigger) { state = trigger; }
-		public void SetBool (string key, bool value) { bools[key] = value; }
-		public bool GetBool (string key) { bool v; return bools.TryGetValue(key, out v) && v; }
+		public void Play (string stateName) {}
 	}
 
 	public class Camera : Behaviour {
 		// The active camera tagged MainCamera.
 		public static Camera main {
 			get { return Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.gameObject.tag == "MainCamera"); }
-		}
-	}
-
-	public static class Debug {
-		public static void Log (object message) {
-			Console.WriteLine(message);
 		}
 	}
 }

@@ -7,7 +7,6 @@ using System.Linq;
 namespace UnityEngine {
 
 	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute {}
-	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute {}
 	[AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute {}
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
@@ -121,12 +120,6 @@ namespace UnityEngine {
 				mb.Send(methodName);
 			}
 		}
-
-		public void SendMessage (string methodName) {
-			foreach (MonoBehaviour mb in components.OfType<MonoBehaviour>().ToList()) {
-				mb.Send(methodName);
-			}
-		}
 	}
 
 	public class Component : Object {
@@ -236,14 +229,6 @@ namespace UnityEngine {
 				position = worldPosition;
 				rotation = worldRotation;
 			}
-		}
-
-		public int childCount {
-			get { return children.Count; }
-		}
-
-		public Transform GetChild (int index) {
-			return children[index];
 		}
 
 		public Transform Find (string path) {

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 
 public static class HeyzapAds {
-	public const int FLAG_NO_OPTIONS = 0;
 	public const int FLAG_DISABLE_AUTOMATIC_FETCHING = 1;
 
 	public static void start (string publisherId, int options) {
@@ -46,7 +45,7 @@ public class HZAd<T> {
 		Report("hide", tag);
 	}
 
-	protected static void Report (string state, string tag) {
+	private static void Report (string state, string tag) {
 		if (listener != null) {
 			listener(state, tag);
 		}
@@ -65,14 +64,5 @@ public class HZVideoAd : HZAd<HZVideoAd> {}
 public class HZIncentivizedAd : HZAd<HZIncentivizedAd> {
 	public static bool isAvailable (string tag) {
 		return IsFetched(tag);
-	}
-
-	// Only a fetched ad is shown; otherwise the listener hears "failed".
-	public static new void show (string tag) {
-		if (!IsFetched(tag)) {
-			Report("failed", tag);
-			return;
-		}
-		HZAd<HZIncentivizedAd>.show(tag);
 	}
 }

@@ -28,10 +28,6 @@ namespace UnionAssets.FLE {
 			Add(eventName, handler);
 		}
 
-		public void removeEventListener (string eventName, EventHandlerFunction handler) {
-			Remove(eventName, handler);
-		}
-
 		public void removeEventListener (string eventName, DataEventHandlerFunction handler) {
 			Remove(eventName, handler);
 		}

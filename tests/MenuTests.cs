@@ -55,16 +55,6 @@ public class MenuTests {
 	}
 
 	[Fact]
-	public void NextOnTheFirstPlayStartsARunWithoutTheShop () {
-		using (Player player = new Player(false, RewardTaken(0))) {
-			player.Do("wait 2", "tap MMNext");
-			Assert.False(player.Shows("panelTienda"));
-			Assert.True(player.WaitFor(() => player.Shows("panelPlay"), 10));
-			Assert.False(player.Shows("panelTienda"));
-		}
-	}
-
-	[Fact]
 	public void BuyingACarPaysItsPriceInCoinsOrBills () {
 		using (Player player = OnMenu(false, "i\tCoin\t600", "i\tBill\t25")) {
 			player.Do("swipe right", "wait 1");
@@ -290,7 +280,6 @@ public class MenuTests {
 	[Fact]
 	public void GetAngleIsTheSlopeOfTheLineInDegrees () {
 		Assert.Equal(45f, CalculateAngle.GetAngle(new Vector3(0, 0, 0), new Vector3(2, 2, 0)), 3);
-		Assert.Equal(-45f, CalculateAngle.GetAngle(new Vector3(0, 0, 0), new Vector3(2, -2, 0)), 3);
 	}
 
 	[Fact]

@@ -79,7 +79,9 @@ public class RunTests {
 		using (Player p = new Player(false, "s\tDailyRewardTime\t" + DateTime.UtcNow.Ticks)) {
 			p.Do("wait 2", "tap MMNext");
 			Assert.True(p.Shows("panelPlay"));
+			Assert.False(p.Shows("panelTienda"));
 			Assert.Contains("sound: InicioDerrape", p.Do("wait 4"));
+			Assert.False(p.Shows("panelTienda"));
 			Assert.Equal("0", p.Label("score"));
 			Assert.True(p.WaitFor(() => p.Label("tutorialSteps[0]") != null, 10));
 			Assert.Equal("Swipe left", p.Label("tutorialSteps[0]"));

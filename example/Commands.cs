@@ -153,7 +153,8 @@ public class Commands {
 		return true;
 	}
 
-	// The active panels, each with its active labels and its buttons; then the open popups.
+	// The active panels, each with its active labels (and their colour, if not white), sliders and buttons; then the
+	// open popups.
 	public string Screen () {
 		StringBuilder text = new StringBuilder();
 		if (Scene.uiRoot != null) {
@@ -172,7 +173,7 @@ public class Commands {
 	}
 
 	// During a run, what the 3D view would show: the player's lane and, lane by lane, what lies
-	// ahead (metres from the car's front; police cars also behind).
+	// ahead (metres from the car's front; police cars also behind); then the buildings standing.
 	static void Road (StringBuilder text) {
 		GameController game = GameController.instace;
 		bool running = game != null && game.IsPlaying() && GameAttribute.gameAttribute.isPlaying;
@@ -197,13 +198,27 @@ public class Commands {
 			}
 			text.Append("  ").Append(names[i]).Append(": ").Append(seen.Count > 0 ? string.Join(", ", seen) : "-").Append('\n');
 		}
+		List<float> buildings = PatternSystem.instance.buildings.Select(b => b.GetComponent<Building>())
+			.Where(b => b.buildingActive).Select(b => b.transform.position.z - front).ToList();
+		text.Append("  buildings: ").Append(buildings.Count);
+		if (buildings.Count > 0) text.Append(", ").Append((int)buildings.Min()).Append(" to ").Append((int)buildings.Max()).Append("m");
+		text.Append('\n');
 	}
 
 	static void Describe (Transform parent, StringBuilder text, List<string> buttons) {
 		foreach (Transform child in parent) {
 			if (!child.gameObject.activeSelf) continue;
 			UILabel label = child.GetComponent<UILabel>();
-			if (label != null && label.enabled) text.Append("  ").Append(child.name).Append(": ").Append(label.text).Append('\n');
+			if (label != null && label.enabled) {
+				text.Append("  ").Append(child.name).Append(": ").Append(label.text);
+				if (label.color != Color.white) text.Append(" (").Append(label.color).Append(')');
+				text.Append('\n');
+			}
+			// A slider is seen through its sprites, where it has any.
+			UISlider slider = child.GetComponent<UISlider>();
+			UISprite[] parts = slider != null ? slider.GetComponentsInChildren<UISprite>() : null;
+			if (slider != null && (parts.Length == 0 || parts.Any(s => s.enabled)))
+				text.Append("  ").Append(child.name).Append(": ").Append(slider.value.ToString("0.00", CultureInfo.InvariantCulture)).Append('\n');
 			UIButton button = child.GetComponent<UIButton>();
 			if (button != null) buttons.Add(button.isEnabled ? "[" + child.name + "]" : "[" + child.name + " (disabled)]");
 			Describe(child, text, buttons);

@@ -239,6 +239,7 @@ namespace UnityEngine {
 			Random.InitState(seed);
 			AudioListener.volume = 1f;
 			AudioListener.pause = false;
+			AudioSource.started.Clear();
 			PluginState.ResetScene();
 		}
 
@@ -253,6 +254,7 @@ namespace UnityEngine {
 		}
 
 		public static void Frame () {
+			AudioSource.Heard();
 			frame++;
 			Time.time += Time.deltaTime;
 			PluginState.Frame();
@@ -281,6 +283,7 @@ namespace UnityEngine {
 				call.owner.Send(call.method);
 			}
 			Input.EndFrame();
+			AudioSource.Heard();
 		}
 
 		public static void Run (float seconds) {

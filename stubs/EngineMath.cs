@@ -169,6 +169,7 @@ namespace UnityEngine {
 		public static bool operator != (Color c, Color o) { return !(c == o); }
 		public override bool Equals (object o) { return o is Color && this == (Color)o; }
 		public override int GetHashCode () { return r.GetHashCode() ^ g.GetHashCode() << 2 ^ b.GetHashCode() >> 2 ^ a.GetHashCode() >> 1; }
+		public override string ToString () { return "RGBA(" + r.ToString("F3") + ", " + g.ToString("F3") + ", " + b.ToString("F3") + ", " + a.ToString("F3") + ")"; }
 	}
 
 	public struct Color32 {

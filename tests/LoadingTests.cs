@@ -6,7 +6,10 @@ public class LoadingTests {
 		using (Player player = new Player(false, "i\tCoin\t120", "i\tBill\t7", "i\tHighscore\t950")) {
 			player.Do("tap OpenOptions");
 			Assert.True(player.Shows("panelLoad"));
-			player.Do("wait 2");
+			Assert.Contains("loadingBar: 0.03", player.Screen);
+			player.Do("wait 0.5");
+			Assert.Contains("loadingBar: 0.53", player.Screen);
+			player.Do("wait 1.5");
 			Assert.False(player.Shows("panelLoad"));
 			Assert.False(player.Shows("panelOptions"));
 			Assert.Equal("120", player.Label("totalCoins[0]"));

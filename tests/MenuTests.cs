@@ -141,6 +141,7 @@ public class MenuTests {
 			Assert.Equal("50", player.Label("totalCoins[0]"));
 			Assert.Equal("done", player.Label("symbolArrowMissionsMM[0]"));
 			Assert.Equal("33%", player.Label("progressLbMissionsMM"));
+			Assert.Contains("progressBarMissionsMM: 0.33", player.Screen);
 			Assert.Contains("message: Not enough coins", player.Do("tap MMBuyMission1"));
 			Assert.Equal("2", player.Label("numberArrowMissionsMM[1]"));
 			player.Do("answer ok", "tap CloseMissions");

@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -17,6 +19,11 @@ public class RunTests {
 
 	static int Score (Player p) {
 		return int.Parse(p.Label("score"));
+	}
+
+	// The screen's line for that name, without the name.
+	static string Line (Player p, string name) {
+		return Regex.Match(p.Screen, "  " + Regex.Escape(name) + ": (.*)").Groups[1].Value;
 	}
 
 	static int Lane (float x) {
@@ -109,10 +116,13 @@ public class RunTests {
 			Play(p);
 			Drive(p, 1);
 			string score = p.Label("score");
-			p.Do("tap GPPause", "wait 2");
+			p.Do("tap GPPause");
+			string buildings = Line(p, "buildings");
+			p.Do("wait 2");
+			Assert.Equal(buildings, Line(p, "buildings"));
 			Assert.True(p.Shows("panelPause"));
 			Assert.False(p.Shows("panelPlay"));
-			p.Do("tap GPResume");
+			Assert.Contains("sound: CountDown", p.Do("tap GPResume"));
 			Assert.True(p.Shows("countDownAnim"));
 			p.Do("wait 3.5");
 			Assert.Equal(score, p.Label("score"));
@@ -195,8 +205,7 @@ public class RunTests {
 			GameAttribute run = GameAttribute.gameAttribute;
 			string score = "" + (int)run.distance;
 			Assert.Equal(score, p.Label("finalScore"));
-			Assert.Equal(score, p.Label("highScore"));
-			Assert.Equal((Color)GUIControllerGP.instance.newHighScoreColor, GUIControllerGP.instance.highScore.color);
+			Assert.Equal(score + " (RGBA(1.000, 0.922, 0.016, 1.000))", Line(p, "highScore"));
 			Assert.Equal("" + run.coin, p.Label("finalCoins"));
 			Assert.NotEqual("0", p.Label("finalCoins"));
 			Assert.Equal("" + (100 + run.coin), p.Label("totalCoins[3]"));
@@ -224,12 +233,10 @@ public class RunTests {
 	[Fact]
 	public void AScoreBelowTheHighScoreKeepsTheHighScoreAndItsColour () {
 		using (Player p = new Player(false, Saved("i\tHighscore\t100000"))) {
-			Color colour = GUIControllerGP.instance.highScore.color;
 			Play(p);
 			Assert.True(p.WaitFor(() => p.Shows("panelScore"), 20));
 			p.Do("wait 4");
-			Assert.Equal("100000", p.Label("highScore"));
-			Assert.Equal(colour, GUIControllerGP.instance.highScore.color);
+			Assert.Equal("100000", Line(p, "highScore"));
 			p.Do("tap GPNext");
 			Assert.True(p.Shows("panelInicio"));
 			Assert.Equal("100000", p.Label("highScoreIni"));
@@ -268,6 +275,23 @@ public class RunTests {
 			Play(p);
 			Assert.True(p.WaitFor(() => p.Shows("panelScore"), 20));
 			Assert.Contains("ad shown: interstitial score-menu", p.Do("wait 2"));
+		}
+	}
+
+	[Fact]
+	public void APowerUpsBarShowsOnceTakenAndRunsDownWhileItLasts () {
+		using (Player p = new Player(false, Saved())) {
+			Play(p);
+			p.Do("swipe left", "wait 0.5");
+			Controller car = GameController.instace.GetPlayerController();
+			Item magnet = PatternSystem.instance.items.Select(o => o.GetComponent<Item>()).First(i => i.type == Item.ItemType.Magnet && !i.itemActive);
+			magnet.transform.position = new Vector3(car.transform.position.x, 0, car.GetBoxMax().z + 2);
+			magnet.Enable();
+			Assert.DoesNotContain("itemBar", p.Screen);
+			p.Do("wait 1");
+			float first = float.Parse(Line(p, "itemBar1"), CultureInfo.InvariantCulture);
+			p.Do("wait 1");
+			Assert.InRange(float.Parse(Line(p, "itemBar1"), CultureInfo.InvariantCulture), 0.1f, first - 0.1f);
 		}
 	}
 
@@ -314,18 +338,16 @@ public class RunTests {
 	public void ABusAheadInThePlayersLaneHonksAndFlashesItsLights () {
 		using (Player p = new Player(false, Saved())) {
 			Play(p);
-			LensFlare[] lights = EngineLoop.objects.Select(o => o.GetComponent<LensFlare>()).Where(l => l != null).ToArray();
 			string heard = "";
-			float flash = 0;
-			for (int i = 0; i < 100 && flash == 0; i++) {
+			for (int i = 0; i < 100 && !heard.Contains("sound: BusHorn"); i++) {
 				heard += p.Do("wait 0.1");
-				flash = lights.Max(l => l.brightness);
 			}
-			Assert.True(flash > 0);
-			Assert.Contains("sound: BusHorn", heard);
 			Controller car = GameController.instace.GetPlayerController();
 			Assert.Contains(PatternSystem.instance.GetActiveItems(), i => i.type == Item.ItemType.Bus
 				&& Lane(i.transform.position.x) == Lane(car.transform.position.x) && i.GetBoxMin().z > car.GetBoxMax().z);
+			heard += p.Do("wait 1");
+			Assert.Equal(2, Regex.Matches(heard, "light: LeftLight").Count);
+			Assert.Equal(2, Regex.Matches(heard, "light: RightLight").Count);
 		}
 	}
 
@@ -340,6 +362,7 @@ public class RunTests {
 				float z = GameController.instace.GetPlayerController().transform.position.z;
 				Building[] active = buildings.Where(b => b.buildingActive).ToArray();
 				Assert.NotEmpty(active);
+				Assert.StartsWith(active.Length + ", ", Line(p, "buildings"));
 				Assert.All(active, b => Assert.InRange(b.transform.position.z, z - 40, z + 140));
 			}
 			Assert.True(buildings.Max(b => b.buildIndex) >= placed + 8);

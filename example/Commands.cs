@@ -216,9 +216,11 @@ public class Commands {
 			}
 			// A slider is seen through its sprites, where it has any.
 			UISlider slider = child.GetComponent<UISlider>();
-			UISprite[] parts = slider != null ? slider.GetComponentsInChildren<UISprite>() : null;
-			if (slider != null && (parts.Length == 0 || parts.Any(s => s.enabled)))
-				text.Append("  ").Append(child.name).Append(": ").Append(slider.value.ToString("0.00", CultureInfo.InvariantCulture)).Append('\n');
+			if (slider != null) {
+				UISprite[] parts = slider.GetComponentsInChildren<UISprite>();
+				if (parts.Length == 0 || parts.Any(s => s.enabled))
+					text.Append("  ").Append(child.name).Append(": ").Append(slider.value.ToString("0.00", CultureInfo.InvariantCulture)).Append('\n');
+			}
 			UIButton button = child.GetComponent<UIButton>();
 			if (button != null) buttons.Add(button.isEnabled ? "[" + child.name + "]" : "[" + child.name + " (disabled)]");
 			Describe(child, text, buttons);

@@ -303,11 +303,11 @@ public class RunTests {
 			Assert.True(p.WaitFor(PoliceRunning, 10));
 			ControllerEnemyRandom police = GameController.instace.GetEnemyRandomController().First(e => !e.isAvailable());
 			Item[] lows = PatternSystem.instance.items.Select(o => o.GetComponent<Item>()).Where(i => i.type == Item.ItemType.Low && !i.itemActive).ToArray();
-			Func<Item, float, float> place = (obstacle, z) => {
+			// An obstacle at z in the police car's lane, the police car 5 m behind it.
+			Action<Item, float> place = (obstacle, z) => {
 				police.transform.position = new Vector3(police.transform.position.x, 1.1f, z - 5);
 				obstacle.transform.position = new Vector3(police.transform.position.x, 0, z);
 				obstacle.Enable();
-				return GameAttribute.gameAttribute.distance;
 			};
 			int hits = Missions.instance.totalPoliceHits;
 			place(lows[0], car.transform.position.z - 7);
@@ -315,7 +315,8 @@ public class RunTests {
 			Assert.False(police.isAvailable());
 			Assert.Equal(hits, Missions.instance.totalPoliceHits);
 
-			float score = place(lows[1], car.transform.position.z + 3);
+			float score = GameAttribute.gameAttribute.distance;
+			place(lows[1], car.transform.position.z + 3);
 			p.Do("wait 1");
 			Assert.Equal(hits + 1, Missions.instance.totalPoliceHits);
 			Assert.True(GameAttribute.gameAttribute.distance - score >= 500);

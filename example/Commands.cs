@@ -173,19 +173,20 @@ public class Commands {
 	}
 
 	// During a run, what the 3D view would show: the player's lane and, lane by lane, what lies
-	// ahead (metres from the car's front; police cars also behind); then the buildings standing.
+	// ahead (metres from the car's front; what is still beside the car and police cars also behind);
+	// then the buildings standing.
 	static void Road (StringBuilder text) {
 		GameController game = GameController.instace;
 		bool running = game != null && game.IsPlaying() && GameAttribute.gameAttribute.isPlaying;
 		Controller player = running ? game.GetPlayerController() : null;
 		if (player == null || PatternSystem.instance == null) return;
 		string[] names = { "left", "middle", "right" };
-		float width = PatternSystem.instance.laneWidth, front = player.GetBoxMax().z;
+		float width = PatternSystem.instance.laneWidth, front = player.GetBoxMax().z, back = player.GetBoxMin().z;
 		Func<float, int> lane = x => Mathf.Clamp(Mathf.RoundToInt(x / width) + 1, 0, 2);
 		List<(float d, string what)>[] lanes = { new List<(float, string)>(), new List<(float, string)>(), new List<(float, string)>() };
 		foreach (Item item in PatternSystem.instance.GetActiveItems()) {
 			float d = item.GetBoxMin().z - front;
-			if (d > -1 && d < 60) lanes[lane(item.transform.position.x)].Add((d, item.type.ToString()));
+			if (item.GetBoxMax().z > back && d < 60) lanes[lane(item.transform.position.x)].Add((d, item.type.ToString()));
 		}
 		foreach (ControllerEnemyRandom police in game.GetEnemyRandomController())
 			if (police.gameObject.activeSelf && !police.isAvailable()) lanes[lane(police.transform.position.x)].Add((police.GetBoxMin().z - front, "Police"));

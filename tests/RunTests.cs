@@ -139,6 +139,14 @@ public class RunTests {
 			Assert.Equal(score, p.Label("score"));
 			p.Do("wait 0.5");
 			Assert.True(Score(p) > int.Parse(score));
+
+			// A bus beside the car, its near end behind the car's front, is still on the road view.
+			Controller car = GameController.instace.GetPlayerController();
+			int beside = Lane(car.transform.position.x) == 0 ? 1 : 0;
+			Item bus = PatternSystem.instance.items.Select(o => o.GetComponent<Item>()).First(i => i.type == Item.ItemType.Bus && !i.itemActive);
+			bus.transform.position = new Vector3(beside * 3, 0, car.transform.position.z);
+			bus.Enable();
+			Assert.Matches("Bus -[1-9]", Line(p, beside == 1 ? "right" : "middle"));
 		}
 	}
 

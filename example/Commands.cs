@@ -181,12 +181,12 @@ public class Commands {
 		Controller player = running ? game.GetPlayerController() : null;
 		if (player == null || PatternSystem.instance == null) return;
 		string[] names = { "left", "middle", "right" };
-		float width = PatternSystem.instance.laneWidth, front = player.GetBoxMax().z, back = player.GetBoxMin().z;
+		float width = PatternSystem.instance.laneWidth, front = player.GetBoxMax().z;
 		Func<float, int> lane = x => Mathf.Clamp(Mathf.RoundToInt(x / width) + 1, 0, 2);
 		List<(float d, string what)>[] lanes = { new List<(float, string)>(), new List<(float, string)>(), new List<(float, string)>() };
 		foreach (Item item in PatternSystem.instance.GetActiveItems()) {
 			float d = item.GetBoxMin().z - front;
-			if (item.GetBoxMax().z > back && d < 60) lanes[lane(item.transform.position.x)].Add((d, item.type.ToString()));
+			if (item.GetBoxMax().z > player.GetBoxMin().z && d < 60) lanes[lane(item.transform.position.x)].Add((d, item.type.ToString()));
 		}
 		foreach (ControllerEnemyRandom police in game.GetEnemyRandomController())
 			if (police.gameObject.activeSelf && !police.isAvailable()) lanes[lane(police.transform.position.x)].Add((police.GetBoxMin().z - front, "Police"));

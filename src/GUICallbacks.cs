@@ -374,9 +374,6 @@ public class GUICallbacks : MonoBehaviour
         }
         else
         {
-            // The revive countdown stays paused while a dialog or message is open. ResetSaveMe
-            // runs when the player declines or closes the message.
-            GameController.instace.PauseSaveMeCountDown();
             // How far short the player is, shown in the offer text. For example, a cost of 10 with
             // 4 bills gives a difference of 6.
             var currentBills = GameData.LoadBill() + GameAttribute.gameAttribute.bill;
@@ -389,6 +386,9 @@ public class GUICallbacks : MonoBehaviour
             {
                 if (currentBills + ShopCharacter.instance.buyBillsAmount[i] >= GameController.instace.GetSaveMeCost())
                 {
+                    // The revive countdown stays paused while a dialog or message is open. ResetSaveMe
+                    // runs when the player declines or closes the message.
+                    GameController.instace.PauseSaveMeCountDown();
                     var product = AndroidInAppPurchaseManager.instance.inventory.GetProductDetails(bIDs[i]);
                     // The offer needs a connected billing client, a loaded inventory and known
                     // details for this product, because the text shows product.price.

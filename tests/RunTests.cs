@@ -166,6 +166,12 @@ public class RunTests {
 			Assert.True(p.WaitFor(() => p.Shows("panelSaveMe"), 20));
 			Assert.Equal("1", p.Label("saveMeCostBills"));
 			Assert.Equal("0", p.Label("saveMeTotalBills"));
+			// Short by more than the largest pack: nothing is offered and the countdown runs on.
+			GameAttribute.gameAttribute.saveMeCount = 200;
+			float fill = GUIControllerGP.instance.saveMeCountDown.fillAmount;
+			Assert.DoesNotContain("message", p.Do("tap GPSaveMe", "wait 0.5"));
+			Assert.True(GUIControllerGP.instance.saveMeCountDown.fillAmount < fill);
+			GameAttribute.gameAttribute.saveMeCount = 0;
 			Assert.Contains("message: Not enough bills", p.Do("tap GPSaveMe"));
 			string left = p.Label("saveMeCountDownText");
 			p.Do("wait 5");

@@ -245,7 +245,8 @@ public class AppEventHandler : MonoBehaviour {
 			HZInterstitialAd.show("main-menu");
 			
 			totalTime = 0;
-		} else if (placement == "more_games") {
+		} else if (placement == "more_games" && 
+		           GameData.LoadNoAds() == false) {
 			
 			HZInterstitialAd.show("main-menu");
 			
@@ -276,7 +277,8 @@ public class AppEventHandler : MonoBehaviour {
 			
 			totalTime = 0;
 		} else if (placement == "more_games" && 
-		           dismissType == "NoContentTriggeredDismiss") {
+		           dismissType == "NoContentTriggeredDismiss" &&
+		           GameData.LoadNoAds() == false) {
 			
 			HZInterstitialAd.show("main-menu");
 			

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using System.Xml.XPath;
 using UnionAssets.FLE;
 
 public class AppEventHandler : MonoBehaviour {
@@ -44,9 +43,6 @@ public class AppEventHandler : MonoBehaviour {
 	bool isiOSorAndroid;
 	private int maxConnectionAttemps = 3;
 	private static bool listnersAddedBilling = false;
-	
-	private static Dictionary<string, int> di;
-	private static Dictionary<string, int> dj;
 
 	void Awake () {
 

@@ -192,7 +192,7 @@ public class GUICallbacks : MonoBehaviour
         // The buying flag is set before the purchase call so the purchase result is handled as a
         // shop purchase.
         ShopCharacter.instance.buying = true;
-        AppEventHandler.Purchase("com.alletro.fiancerun.noads");
+        AppEventHandler.Purchase(AppEventHandler.NoAdsId);
     }
 
     public void OnClickMMPlay()
@@ -229,7 +229,7 @@ public class GUICallbacks : MonoBehaviour
         // When the player is not signed in, a dialog asks whether to connect first.
         if (AppEventHandler.IsPlayerGameCenterAuthenticated())
         {
-            GooglePlayManager.instance.ShowLeaderBoardById("YOUR_LEADERBOARD_ID");
+            GooglePlayManager.instance.ShowLeaderBoardById(AppEventHandler.LeaderboardId);
         }
         else
         {
@@ -378,7 +378,7 @@ public class GUICallbacks : MonoBehaviour
             // 4 bills gives a difference of 6.
             var currentBills = GameData.LoadBill() + GameAttribute.gameAttribute.bill;
             var billDifference = GameController.instace.GetSaveMeCost() - currentBills;
-            var bIDs = new string[] { "com.alletro.fiancerun.bunchofrings", "com.alletro.fiancerun.heapofrings", "com.alletro.fiancerun.crateofrings" };
+            var bIDs = new string[] { AppEventHandler.BunchOfNutsId, AppEventHandler.HeapOfNutsId, AppEventHandler.CrateOfNutsId };
 
             // Packs are tried in array order, so the first pack that is big enough to cover the
             // cost is the one offered. The break makes sure only one dialog opens.
@@ -509,7 +509,7 @@ public class GUICallbacks : MonoBehaviour
             return;
         }
         ShopCharacter.instance.buying = true;
-        AppEventHandler.Purchase("com.alletro.fiancerun.doublecoins");
+        AppEventHandler.Purchase(AppEventHandler.DoubleCoinsId);
     }
 
     public void OnClickPackCoins()
@@ -521,15 +521,15 @@ public class GUICallbacks : MonoBehaviour
         ShopCharacter.instance.buying = true;
         if (UIButton.current.gameObject == GUIControllerGP.instance.buyCoinsButtons[0])
         {
-            AppEventHandler.Purchase("com.alletro.fiancerun.stackofcoins");
+            AppEventHandler.Purchase(AppEventHandler.StackOfCoinsId);
         }
         else if (UIButton.current.gameObject == GUIControllerGP.instance.buyCoinsButtons[1])
         {
-            AppEventHandler.Purchase("com.alletro.fiancerun.pileofcoins");
+            AppEventHandler.Purchase(AppEventHandler.PileOfCoinsId);
         }
         else if (UIButton.current.gameObject == GUIControllerGP.instance.buyCoinsButtons[2])
         {
-            AppEventHandler.Purchase("com.alletro.fiancerun.vaultofcoins");
+            AppEventHandler.Purchase(AppEventHandler.VaultOfCoinsId);
         }
     }
 
@@ -542,15 +542,15 @@ public class GUICallbacks : MonoBehaviour
         ShopCharacter.instance.buying = true;
         if (UIButton.current.gameObject == GUIControllerGP.instance.buyBillsButtons[0])
         {
-            AppEventHandler.Purchase("com.alletro.fiancerun.bunchofrings");
+            AppEventHandler.Purchase(AppEventHandler.BunchOfNutsId);
         }
         else if (UIButton.current.gameObject == GUIControllerGP.instance.buyBillsButtons[1])
         {
-            AppEventHandler.Purchase("com.alletro.fiancerun.heapofrings");
+            AppEventHandler.Purchase(AppEventHandler.HeapOfNutsId);
         }
         else if (UIButton.current.gameObject == GUIControllerGP.instance.buyBillsButtons[2])
         {
-            AppEventHandler.Purchase("com.alletro.fiancerun.crateofrings");
+            AppEventHandler.Purchase(AppEventHandler.CrateOfNutsId);
         }
     }
 

@@ -505,8 +505,8 @@ public class GUIControllerGP : MonoBehaviour {
 		}
         //ANDROID SHOP
 		if (Application.platform == RuntimePlatform.Android) {
-            GoogleProductTemplate coinsM = AndroidInAppPurchaseManager.instance.inventory.GetProductDetails("com.alletro.fiancerun.doublecoins");
-			GoogleProductTemplate noAdsM = AndroidInAppPurchaseManager.instance.inventory.GetProductDetails("com.alletro.fiancerun.noads");
+            GoogleProductTemplate coinsM = AndroidInAppPurchaseManager.instance.inventory.GetProductDetails(AppEventHandler.DoubleCoinsId);
+			GoogleProductTemplate noAdsM = AndroidInAppPurchaseManager.instance.inventory.GetProductDetails(AppEventHandler.NoAdsId);
 
 			// Store prices are shown only when both products resolve. Otherwise the store is asked
 			// to load, and the labels keep their current text.
@@ -1127,38 +1127,38 @@ public class GUIControllerGP : MonoBehaviour {
             if (AndroidInAppPurchaseManager.instance.IsConnectd && AndroidInAppPurchaseManager.instance.IsInventoryLoaded) {
                 GoogleProductTemplate template;
 				if (!GameController.instace.coinsx2) {
-					template = AndroidInAppPurchaseManager.instance.inventory.GetProductDetails ("com.alletro.fiancerun.doublecoins");
+					template = AndroidInAppPurchaseManager.instance.inventory.GetProductDetails (AppEventHandler.DoubleCoinsId);
 					if(template != null) {
 						coinsx2BuyCoins.text = template.price;
 					}
 				}
 				if (!GameController.instace.noAds) {
-					template = AndroidInAppPurchaseManager.instance.inventory.GetProductDetails ("com.alletro.fiancerun.noads");
+					template = AndroidInAppPurchaseManager.instance.inventory.GetProductDetails (AppEventHandler.NoAdsId);
 					if(template != null) {
 						noAdsBuyCoins.text = template.price;
 					}
 				}
-				template = AndroidInAppPurchaseManager.instance.inventory.GetProductDetails ("com.alletro.fiancerun.stackofcoins");
+				template = AndroidInAppPurchaseManager.instance.inventory.GetProductDetails (AppEventHandler.StackOfCoinsId);
 				if(template != null) {
 					buyCoinsPrice [0].text = template.price;
 				}
-				template = AndroidInAppPurchaseManager.instance.inventory.GetProductDetails ("com.alletro.fiancerun.pileofcoins");
+				template = AndroidInAppPurchaseManager.instance.inventory.GetProductDetails (AppEventHandler.PileOfCoinsId);
 				if(template != null) {
 					buyCoinsPrice [1].text = template.price;
 				}
-				template = AndroidInAppPurchaseManager.instance.inventory.GetProductDetails ("com.alletro.fiancerun.vaultofcoins");
+				template = AndroidInAppPurchaseManager.instance.inventory.GetProductDetails (AppEventHandler.VaultOfCoinsId);
 				if(template != null) {
 					buyCoinsPrice [2].text = template.price;
 				}
-				template = AndroidInAppPurchaseManager.instance.inventory.GetProductDetails ("com.alletro.fiancerun.bunchofrings");
+				template = AndroidInAppPurchaseManager.instance.inventory.GetProductDetails (AppEventHandler.BunchOfNutsId);
 				if(template != null) {
 					buyBillsPrice [0].text = template.price;
 				}
-				template = AndroidInAppPurchaseManager.instance.inventory.GetProductDetails ("com.alletro.fiancerun.heapofrings");
+				template = AndroidInAppPurchaseManager.instance.inventory.GetProductDetails (AppEventHandler.HeapOfNutsId);
 				if(template != null) {
 					buyBillsPrice [1].text = template.price;
 				}
-				template = AndroidInAppPurchaseManager.instance.inventory.GetProductDetails ("com.alletro.fiancerun.crateofrings");
+				template = AndroidInAppPurchaseManager.instance.inventory.GetProductDetails (AppEventHandler.CrateOfNutsId);
 				if(template != null) {
 					buyBillsPrice [2].text = template.price;
 				}

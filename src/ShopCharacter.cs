@@ -399,7 +399,7 @@ public class ShopCharacter : MonoBehaviour {
 	void AskForCoinsPackage( int price ){
 		int dif = price - GameData.LoadCoin();
 
-        string[] coinsPackIds = { "com.alletro.fiancerun.stackofcoins", "com.alletro.fiancerun.pileofcoins", "com.alletro.fiancerun.vaultofcoins" };
+        string[] coinsPackIds = { AppEventHandler.StackOfCoinsId, AppEventHandler.PileOfCoinsId, AppEventHandler.VaultOfCoinsId };
 		// Packs are tried smallest first; the first one that covers the shortfall is offered and
 		// the loop stops. If no pack is big enough, nothing is shown. Example: 50 coins, price
 		// 300, amounts {200,500,1000} offers the 500 pack. The pack ids are matched to
@@ -445,7 +445,7 @@ public class ShopCharacter : MonoBehaviour {
     {
         int dif = price - GameData.LoadBill();
 
-        string[] billsPackIds = { "com.alletro.fiancerun.bunchofrings", "com.alletro.fiancerun.heapofrings", "com.alletro.fiancerun.crateofrings" };
+        string[] billsPackIds = { AppEventHandler.BunchOfNutsId, AppEventHandler.HeapOfNutsId, AppEventHandler.CrateOfNutsId };
         // Same smallest-first search as for coins; pack ids pair with buyBillsAmount by index.
         for (int i = 0; i < buyBillsAmount.Length; i++) {
             if (GameData.LoadBill() + buyBillsAmount[i] >= price) {
@@ -915,7 +915,7 @@ public class ShopCharacter : MonoBehaviour {
 		// otherwise the old text stays while the store reloads.
 		if (Application.platform == RuntimePlatform.Android) {
 			GoogleProductTemplate product = AndroidInAppPurchaseManager.instance.inventory.GetProductDetails(
-				"com.alletro.fiancerun.noads");
+				AppEventHandler.NoAdsId);
 			if (AndroidInAppPurchaseManager.instance.IsConnectd &&
 				AndroidInAppPurchaseManager.instance.IsInventoryLoaded &&
 				product != null) {
@@ -957,7 +957,7 @@ public class ShopCharacter : MonoBehaviour {
 
 		if (Application.platform == RuntimePlatform.Android) {
 			GoogleProductTemplate product = AndroidInAppPurchaseManager.instance.inventory.GetProductDetails(
-				"com.alletro.fiancerun.doublecoins");
+				AppEventHandler.DoubleCoinsId);
 			if (AndroidInAppPurchaseManager.instance.IsConnectd &&
 				AndroidInAppPurchaseManager.instance.IsInventoryLoaded &&
 				product != null) {
@@ -979,11 +979,11 @@ public class ShopCharacter : MonoBehaviour {
 		
 		// An unknown pack id adds zero.
 		int amount = 0;
-		if (packId == "com.alletro.fiancerun.stackofcoins") {
+		if (packId == AppEventHandler.StackOfCoinsId) {
 			amount = buyCoinsAmount [0];
-		} else if (packId == "com.alletro.fiancerun.pileofcoins") {
+		} else if (packId == AppEventHandler.PileOfCoinsId) {
 			amount = buyCoinsAmount [1];
-		} else if (packId == "com.alletro.fiancerun.vaultofcoins") {
+		} else if (packId == AppEventHandler.VaultOfCoinsId) {
 			amount = buyCoinsAmount [2];
 		}
 
@@ -997,11 +997,11 @@ public class ShopCharacter : MonoBehaviour {
 		SoundManager.instance.PlayingSound("BuyClic", false);
 		
 		int amount = 0;
-		if (packId == "com.alletro.fiancerun.bunchofrings") {
+		if (packId == AppEventHandler.BunchOfNutsId) {
 			amount = buyBillsAmount [0];
-		} else if (packId == "com.alletro.fiancerun.heapofrings") {
+		} else if (packId == AppEventHandler.HeapOfNutsId) {
 			amount = buyBillsAmount [1];
-		} else if (packId == "com.alletro.fiancerun.crateofrings") {
+		} else if (packId == AppEventHandler.CrateOfNutsId) {
 			amount = buyBillsAmount [2];
 		}
 		

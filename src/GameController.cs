@@ -461,7 +461,7 @@ public class GameController : MonoBehaviour {
     public int GetSaveMeCost()
     {
         if(saveMeUsed)
-            return (int)GameAttribute.gameAttribute.saveMeCount + 1;
+            return GameAttribute.gameAttribute.saveMeCount + 1;
         return 0;
     }
 
@@ -491,33 +491,31 @@ public class GameController : MonoBehaviour {
         {
             if(Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
             {
+                if (!instace.noAds)
                 {
-                    if (!instace.noAds)
+                    // En caso de estar en pausa, esperamos.
+                    if (Time.timeScale == 0)
+                        yield return new WaitForFixedUpdate();
+
+                    yield return new WaitForSeconds(0.5f);
+
+                    // En caso de estar en pausa, esperamos.
+                    if (Time.timeScale == 0)
+                        yield return new WaitForFixedUpdate();
+
+                    if (!isVideoAd)
                     {
-                        // En caso de estar en pausa, esperamos.
-                        if (Time.timeScale == 0)
-                            yield return new WaitForFixedUpdate();
-
-                        yield return new WaitForSeconds(0.5f);
-
-                        // En caso de estar en pausa, esperamos.
-                        if (Time.timeScale == 0)
-                            yield return new WaitForFixedUpdate();
-
-                        if (!isVideoAd)
-                        {
-                            HZInterstitialAd.show("score-menu");
-                        }
-                        else
-                        {
-                            HZVideoAd.show("score-menu");
-                        }
-
-                        AppEventHandler.ResetAdvertisingTimer();
-                        AppEventHandler.RasetAddRaces();
-
-                        isVideoAd = !isVideoAd;
+                        HZInterstitialAd.show("score-menu");
                     }
+                    else
+                    {
+                        HZVideoAd.show("score-menu");
+                    }
+
+                    AppEventHandler.ResetAdvertisingTimer();
+                    AppEventHandler.RasetAddRaces();
+
+                    isVideoAd = !isVideoAd;
                 }
             }
         }

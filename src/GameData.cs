@@ -242,9 +242,7 @@ public class GameData : MonoBehaviour {
     }
 
     public static void SaveTimeDailyReward() {
-        long millis = System.DateTime.UtcNow.Ticks;
-
-        PlayerPrefs.SetString("DailyRewardTime", string.Empty + millis);
+        PlayerPrefs.SetString("DailyRewardTime", string.Empty + System.DateTime.UtcNow.Ticks);
     }
 
     public static long LoadTimeDailyReward()
@@ -292,7 +290,7 @@ public class GameData : MonoBehaviour {
 
     public static bool LoadMissionDone(int numMission)
     {
-        return PlayerPrefs.GetInt("Mission" + numMission, 0) == 1 ? true : false;
+        return PlayerPrefs.GetInt("Mission" + numMission, 0) == 1;
     }
 
     public static void SaveMissionsAttributes ()

@@ -281,28 +281,20 @@ public class GUIControllerGP : MonoBehaviour {
 			buyBillsAmount [i].text = "" + ShopCharacter.instance.buyBillsAmount [i];
 		}
 		if (GameData.LoadCoinsx2 ()) {
-			string boughtText = textPurchased;
+			coinsx2BuyCoins.text = coinsx2Shop.text = textPurchased;
 
-			coinsx2BuyCoins.text = coinsx2Shop.text = boughtText;
-
-			Color disableColor = Color.gray;
-			coinsx2Shop.color = disableColor;
-			coinsx2BuyCoins.color = disableColor;
+			coinsx2Shop.color = Color.gray;
+			coinsx2BuyCoins.color = Color.gray;
 		} else {
-			string buyText = textBuy;
-			coinsx2Shop.text = coinsx2BuyCoins.text = buyText;
+			coinsx2Shop.text = coinsx2BuyCoins.text = textBuy;
 		}
 		if (GameData.LoadNoAds ()) {
-			string boughtText = textPurchased;
+			noAdsBuyCoins.text = noAdsShop.text = textPurchased;
 
-			noAdsBuyCoins.text = noAdsShop.text = boughtText;
-
-			Color disableColor = Color.gray;
-			noAdsShop.color = disableColor;
-			noAdsBuyCoins.color = disableColor;
+			noAdsShop.color = Color.gray;
+			noAdsBuyCoins.color = Color.gray;
 		} else {
-			string buyText = textBuy;
-			noAdsShop.text = noAdsBuyCoins.text = buyText;
+			noAdsShop.text = noAdsBuyCoins.text = textBuy;
 		}        
 		for (int i = 0; i < buyCoinsPrice.Length; i++) {
 			buyCoinsPrice [i].text = textBuy;
@@ -865,7 +857,7 @@ public class GUIControllerGP : MonoBehaviour {
 		if (resuming) {
 			// Gameplay resumes countDown seconds plus 0.7 s after Resume. Example: a count of 3
 			// resumes after 3.7 s.
-			if (Time.time - resumeTime >= (float)(countDown)+0.7f) {
+			if (Time.time - resumeTime >= countDown + 0.7f) {
 				GameAttribute.gameAttribute.Resume ();
 				ResetResume ();
 			}
@@ -1229,8 +1221,8 @@ public class GUIControllerGP : MonoBehaviour {
 
 	#region Daily bonus
 	public void OpenDailyReward() {
-		long tempFutureTimeDailyReward = GameData.LoadTimeDailyReward();
-		if (DailyReward.instance.ValidTimeDailyReward (tempFutureTimeDailyReward)) {
+		long timeDailyReward = GameData.LoadTimeDailyReward();
+		if (DailyReward.instance.ValidTimeDailyReward (timeDailyReward)) {
 			// Assumes dailyRewardAmount has at least as many entries as rewards.
 			for (int i = 0; i < DailyReward.instance.rewards.Length; i++) {
 				dailyRewardAmount[i].text = "" + DailyReward.instance.rewards[i].amount;
@@ -1252,7 +1244,7 @@ public class GUIControllerGP : MonoBehaviour {
 				}
 			}
 			panelDailyReward.SetActive (true);
-		} else if (DailyReward.instance.ExeededTimeDailyReward (tempFutureTimeDailyReward)) {
+		} else if (DailyReward.instance.ExeededTimeDailyReward (timeDailyReward)) {
 			DailyReward.instance.Reset ();
 		}
 	}

@@ -378,18 +378,18 @@ public class GUICallbacks : MonoBehaviour
             // 4 bills gives a difference of 6.
             var currentBills = GameData.LoadBill() + GameAttribute.gameAttribute.bill;
             var billDifference = GameController.instace.GetSaveMeCost() - currentBills;
-            var bIDs = new string[] { AppEventHandler.BunchOfNutsId, AppEventHandler.HeapOfNutsId, AppEventHandler.CrateOfNutsId };
+            var billsPackIds = new string[] { AppEventHandler.BunchOfNutsId, AppEventHandler.HeapOfNutsId, AppEventHandler.CrateOfNutsId };
 
             // Packs are tried in array order, so the first pack that is big enough to cover the
             // cost is the one offered. The break makes sure only one dialog opens.
-            for (int i = 0; i < bIDs.Length; i++)
+            for (int i = 0; i < billsPackIds.Length; i++)
             {
                 if (currentBills + ShopCharacter.instance.buyBillsAmount[i] >= GameController.instace.GetSaveMeCost())
                 {
                     // The revive countdown stays paused while a dialog or message is open. ResetSaveMe
                     // runs when the player declines or closes the message.
                     GameController.instace.PauseSaveMeCountDown();
-                    var product = AndroidInAppPurchaseManager.instance.inventory.GetProductDetails(bIDs[i]);
+                    var product = AndroidInAppPurchaseManager.instance.inventory.GetProductDetails(billsPackIds[i]);
                     // The offer needs a connected billing client, a loaded inventory and known
                     // details for this product, because the text shows product.price.
                     if (AndroidInAppPurchaseManager.instance.IsConnectd && AndroidInAppPurchaseManager.instance.IsInventoryLoaded && product != null)
@@ -403,7 +403,7 @@ public class GUICallbacks : MonoBehaviour
 
                         // The package id is stored because the dialog callback only receives the
                         // result, and it reads the id back when buying.
-                        GameData.SavePackageToBuy(bIDs[i]);
+                        GameData.SavePackageToBuy(billsPackIds[i]);
                         dialog.OnComplete += OnBuyMoreCoinsDialogComplete;
                         break;
                     }

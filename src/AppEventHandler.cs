@@ -79,7 +79,7 @@ public class AppEventHandler : MonoBehaviour {
 		
 		I2.Loc.LanguageSource source =I2.Loc.LocalizationManager.Sources [0];
 
-		NotificationsText = new string[7];
+		NotificationsText = new string[NotificationsTime.Length];
 		
 		NotificationsText [0] = source.GetTermTranslation ("NOTIFICACIONES/NOTIFICACION_01");
 		NotificationsText [1] = source.GetTermTranslation ("NOTIFICACIONES/NOTIFICACION_02");

@@ -3,18 +3,18 @@ using UnityEngine;
 public class CalculateAngle : MonoBehaviour {
 
 	/*
-	 * This method return the angle in degrees, between form and to
+	 * This method return the angle in degrees, between from and to
 	 **/
-	public static float GetAngle (Vector3 form, Vector3 to) {
+	public static float GetAngle (Vector3 from, Vector3 to) {
 
 		Vector3 vector = Vector3.zero;
 
 		vector.x = to.x;
-		vector.y = form.y;
+		vector.y = from.y;
 
 		float op = to.y - vector.y;
 
-		float ady = vector.x - form.x;
+		float ady = vector.x - from.x;
 
 		float tangFormTo = op / ady;
 
@@ -24,8 +24,8 @@ public class CalculateAngle : MonoBehaviour {
 	/*
 	 * This method converts radians to degrees
 	 **/
-	public static float RadToDegree (float radius) {
+	public static float RadToDegree (float radians) {
 
-		return (radius * 180) / Mathf.PI;
+		return (radians * 180) / Mathf.PI;
 	}
 }

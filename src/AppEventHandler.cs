@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 using UnionAssets.FLE;
 
 public class AppEventHandler : MonoBehaviour {

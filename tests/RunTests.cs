@@ -27,7 +27,7 @@ public class RunTests {
 	}
 
 	static int Lane (float x) {
-		return Mathf.RoundToInt(x / 3);
+		return Mathf.RoundToInt(x / PatternSystem.instance.laneWidth);
 	}
 
 	// How far the lane is clear ahead of the car: metres to the nearest obstacle, 2.5 for a police car
@@ -54,7 +54,7 @@ public class RunTests {
 		for (int f = 0; f < seconds * 10 && (until == null || !until()); f++) {
 			Controller car = GameController.instace.GetPlayerController();
 			int lane = car == null ? 0 : Lane(car.transform.position.x);
-			if (car != null && GameAttribute.gameAttribute.isPlaying && Mathf.Abs(car.transform.position.x - lane * 3) < 0.01f) {
+			if (car != null && GameAttribute.gameAttribute.isPlaying && Mathf.Abs(car.transform.position.x - lane * PatternSystem.instance.laneWidth) < 0.01f) {
 				Func<int, float, bool> bill = (l, d) => PatternSystem.instance.GetActiveItems().Any(i => i.type == Item.ItemType.Bill
 					&& Lane(i.transform.position.x) == l && i.GetBoxMin().z > car.GetBoxMax().z + 2 && i.GetBoxMin().z < car.GetBoxMax().z + d);
 				Item.ItemType type, other;
@@ -144,7 +144,7 @@ public class RunTests {
 			Controller car = GameController.instace.GetPlayerController();
 			int beside = Lane(car.transform.position.x) == 0 ? 1 : 0;
 			Item bus = PatternSystem.instance.items.Select(o => o.GetComponent<Item>()).First(i => i.type == Item.ItemType.Bus && !i.itemActive);
-			bus.transform.position = new Vector3(beside * 3, 0, car.transform.position.z);
+			bus.transform.position = new Vector3(beside * PatternSystem.instance.laneWidth, 0, car.transform.position.z);
 			bus.Enable();
 			Assert.Matches("Bus -[1-9]", Line(p, beside == 1 ? "right" : "middle"));
 		}
